@@ -89,6 +89,12 @@ public class PluginTests
         var view = (ViewResult)controller.Register(Credentials());
         Assert.Equal("~/Plugins/UPS/Views/Register.cshtml", view.ViewName);
         Assert.StartsWith("Error during registration: ", controller.ModelState["ContactMe"].Errors[0].ErrorMessage);
+
+        controller = new UPSController(_repository);
+        var post = new ControllerContext(new FakeContext(), new RouteData(), controller);
+        HttpContext.Current = new HttpContext(new HttpRequest("", "http://localhost/", ""), new HttpResponse(null));
+        Assert.Equal("HttpAntiForgeryException", Record.Exception(() => controller.ActionInvoker.InvokeAction(post, "Register"))?.GetType().Name);
+        HttpContext.Current = null;
     }
 
     [Fact]
@@ -145,6 +151,10 @@ public class PluginTests
         public override string PathInfo => "";
         public override string ApplicationPath => "/";
         public override NameValueCollection ServerVariables { get; } = new NameValueCollection();
+        public override string HttpMethod => "POST";
+        public override NameValueCollection Headers { get; } = new NameValueCollection();
+        public override NameValueCollection QueryString { get; } = new NameValueCollection();
+        public override NameValueCollection Form { get; } = new NameValueCollection();
     }
 
     private class FakeResponse : HttpResponseBase

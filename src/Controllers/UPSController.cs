@@ -133,7 +133,7 @@ namespace CommerceBuilder.Shipping.Providers.UPS.Controllers
             return View("~/Plugins/UPS/Views/Register.cshtml");
         }
 
-        [HttpPost]
+        [HttpPost, ValidateAntiForgeryToken]
         public ActionResult Register(UPSConfigureModel model)
         {
             if (ModelState.IsValid)
