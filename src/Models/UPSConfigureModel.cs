@@ -87,7 +87,7 @@ namespace CommerceBuilder.Shipping.Providers.UPS.Models
         public bool UseDebugMode { get; set; }
 
         /// <summary>
-        /// Not filled in by any shown action.
+        /// Not filled in by any action of this plug-in.
         /// </summary>
         public bool? Saved { get; set; }
 
